@@ -81,14 +81,16 @@ public class BattleField : MonoBehaviour
         Attacking,
         Info,
         Scripted,
-        AI
+        AI,
+        Idle
     }
 
     [HideInInspector] public enum GridState
     {
         Standard,
         Moveable,
-        Targetable
+        Targetable,
+        None
     }
 
     /// <summary>

@@ -311,7 +311,7 @@ public class DialogueManager : MonoBehaviour
     /// </summary>
     void ClearButtons()
     {
-        for (int num = 0; num < buttons.Count; num++)
+        for (int num = buttons.Count - 1; num >= 0; num--)
         {
             print("Clearing buttons");
             Button btn = buttons[num];

@@ -20,8 +20,12 @@ public class DialogueParser : MonoBehaviour
         string sceneName = SceneManager.GetActiveScene().name;
         sceneName = Regex.Replace(sceneName, "[^0-9]", ""); // This code removes all non-numeric characters from a string
         path += sceneName + ".txt";
-        // Until lines is filled, every getter falls through to its empty default.
+        // Without a script file for the scene, every getter falls through to its empty default.
         lines = new List<DialogueLine>();
+        if (System.IO.File.Exists(path))
+        {
+            lines = ParseStrings(new List<string>(System.IO.File.ReadAllLines(path)));
+        }
     }
 
     void Update()
