@@ -240,13 +240,13 @@ public class Kit
     }
 
     /// <summary>A cage of the Demon faction holding a captive whose IndividualAI takes over once freed.</summary>
-    public Cage Cage(string name, int x, int z, BattleCharacter.Weapon weapon, int hp, int atk, int def, int spd, int mov)
+    public Cage Cage(string name, int x, int z, int cageHp, BattleCharacter.Weapon weapon, int hp, int atk, int def, int spd, int mov)
     {
         GameObject figure = Figure(name, x, z);
         Cage cage = figure.AddComponent<Cage>();
         cage.position = this[x, z];
         cage.faction = GridObject.Faction.Demon;
-        cage.destructableMaxHP = cage.destructableCurrentHP = 10;
+        cage.destructableMaxHP = cage.destructableCurrentHP = cageHp;
         cage.weaponType = weapon;
         cage.maxHp = cage.currentHp = hp;
         cage.atk = atk;

@@ -37,7 +37,7 @@ public static partial class Scenes
         kit.Prisoner("Claudin", 4, 2, BattleCharacter.Weapon.Lance, 16, 6, 3, 3, 4);
         kit.Rock(2, 5, 5);
         kit.Crate("Crate", 1, 3, 10);
-        kit.Cage("Demon", 6, 6, BattleCharacter.Weapon.Claw, 20, 8, 2, 8, 3);
+        kit.Cage("Demon", 6, 6, 5, BattleCharacter.Weapon.Claw, 20, 8, 2, 8, 3);
         kit.Interface();
         kit.BattleField(new GameObject("LevelScript").AddComponent<PhotostudioLevelScript>());
     }
