@@ -37,7 +37,7 @@ public static partial class Scenes
         guard.GetComponent<IndividualAI>().visualRange = 3;
         kit.Unit("Bandit", 7, 7, BattleCharacter.Weapon.Lance, GridObject.Faction.Enemy, 12, 6, 2, 3, 3);
         Prisoner claudin = kit.Prisoner("Claudin", 1, 6, BattleCharacter.Weapon.Lance, 16, 6, 3, 3, 4);
-        Cage demon = kit.Cage("Demon", 6, 8, BattleCharacter.Weapon.Claw, 20, 8, 2, 8, 3);
+        Cage demon = kit.Cage("Demon", 6, 8, 10, BattleCharacter.Weapon.Claw, 20, 8, 2, 8, 3);
         kit.Interface();
 
         ForestLevelScript level = new GameObject("LevelScript").AddComponent<ForestLevelScript>();
