@@ -9,6 +9,7 @@ public static partial class Scenes
     public static void Register()
     {
         Engine.RegisterScene("Photostudio", Photostudio);
+        Engine.RegisterScene("TutorialLevel", TutorialLevel);
     }
 
     /// <summary>
