@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Job 14: the tutorial level, played with the example's session file.</summary>
+public class TutorialTests
+{
+    /// <summary>The lines of example/tutorial.txt, found by walking up to the folder that holds example/.</summary>
+    static string[] Session()
+    {
+        for (DirectoryInfo folder = new DirectoryInfo(AppContext.BaseDirectory); folder != null; folder = folder.Parent)
+        {
+            string path = Path.Combine(folder.FullName, "example", "tutorial.txt");
+            if (File.Exists(path))
+            {
+                return File.ReadAllLines(path);
+            }
+        }
+        throw new FileNotFoundException("example/tutorial.txt not found above " + AppContext.BaseDirectory);
+    }
+
+    [Fact]
+    public void PlaysFromTheOpeningUntilForestLevelIsLoaded()
+    {
+        Play play = new Play("TutorialLevel").Do(string.Join("\n", Session()));
+        Assert.Equal("ForestLevel", Engine.SceneName);
+        if (play.Ended)
+        {
+            Assert.Contains("Scene ForestLevel was loaded", play.Output.ToString());
+        }
+    }
+
+    [Fact]
+    public void LionelsEndButtonStaysDisabledWhileTheFirstEnemyLives()
+    {
+        Play play = new Play("TutorialLevel");
+        BattleCharacter soldier = Play.Get<BattleCharacter>("Soldier");
+        BattleCharacter lionel = Play.Get<BattleCharacter>("Lionel");
+        Button end = Play.Field.ui.GetComponent<ContextMenu>().End;
+        int menus = 0;
+        foreach (string line in Session())
+        {
+            play.Do(line);
+            if (soldier == null)
+            {
+                break;
+            }
+            if (Play.Field.activeUnit == lionel && Play.Field.ui.gameObject.activeInHierarchy)
+            {
+                Assert.False(end.interactable);
+                menus++;
+            }
+        }
+        Assert.True(soldier == null);
+        Assert.True(menus > 0);
+        Assert.Contains("button EndButton is disabled: not clicked", play.Output.ToString());
+    }
+}
