@@ -122,6 +122,13 @@ public static class Screen
             }
             output.WriteLine(menu);
         }
+        foreach (GameObject marker in Engine.SceneObjects())
+        {
+            if (marker.name.StartsWith("Highlighter") && marker.activeInHierarchy)
+            {
+                output.WriteLine(marker.name + " marks (" + Round(marker.transform.position.x) + "," + Round(marker.transform.position.z) + ")");
+            }
+        }
         LevelScript level = UnityEngine.Object.FindObjectsOfType<LevelScript>().FirstOrDefault();
         if (level != null && level.currentObjective != null && level.currentObjective.gameObject.activeInHierarchy && level.currentObjective.text != "")
         {
