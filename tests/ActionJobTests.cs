@@ -72,7 +72,7 @@ public class ActionJobTests
         Assert.Equal("Attack", Material(2, 4));
         Assert.Equal("AttackInfo", Material(2, 3));
         Assert.Equal("AttackInfo", Material(1, 3));
-        // Falling 2 adds 4 range; the landing tile's 1 gives objects atk 5 + 4 x 1.
+        // Objects by the landing tile take atk 5 + 4 x the range the rock entered it with (1).
         Assert.Equal(1f, crate.objectUI.predictedHp.value);
         Assert.Equal(10, crate.destructableCurrentHP);
         play.Do("click\nwait 1.5");

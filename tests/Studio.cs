@@ -46,10 +46,11 @@ public static class Studio
 
     /// <summary>
     /// Loads the Photostudio scene as the example builds it, with changes made after the build
-    /// and before Awake and Start.
+    /// and before Awake and Start; the pointer starts off the board.
     /// </summary>
     public static Play Arranged(Action arrange)
     {
+        Engine.SetPointer(-10, -10);
         Engine.RegisterScene("Photostudio arranged", delegate
         {
             Scenes.Photostudio();

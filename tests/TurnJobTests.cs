@@ -34,6 +34,7 @@ public class TurnJobTests
         Play play = new Play("Photostudio");
         BattleCharacter lionel = Unit("Lionel");
         Image eye = Unit("Brigand").characterUI.GetComponent<Image>();
+        // (3,2) is grass 2.2 from the Brigand, beyond its tarnedSight; (3,3) is open ground.
         play.Do("hover 3 2");
         Assert.False(eye.enabled);
         play.Do("hover 3 3");

@@ -24,6 +24,7 @@ public class ViewJobTests
         Assert.Equal(new[] { 2f, 1f, 10f }, sizes);
 
         Vector3 over = Unit("Lionel").transform.position + new Vector3(-30, 30, 30);
+        // Arranged: the camera looks elsewhere before space is pressed.
         Play.Field.cameraMovement.translateCameraTo(new Vector3(5, 0, 0));
         play.Do("wait 7\nkey space\nwait 0.2");
         Vector3 moving = main.transform.position;
