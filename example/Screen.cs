@@ -168,7 +168,7 @@ public static class Screen
         foreach (AudioController audio in UnityEngine.Object.FindObjectsOfType<AudioController>())
         {
             string last = audio.audioSource.oneShots.Count > 0 ? ", last sound " + audio.audioSource.oneShots.Last().name : "";
-            output.WriteLine("Music volume " + Fixed(Math.Min(audio.audioSource.volume, 1f)) + last);
+            output.WriteLine("Music volume " + Fixed(audio.audioSource.volume) + last);
         }
     }
 

@@ -44,10 +44,9 @@ public class ViewJobTests
         play.Do("wait 1");
         Assert.InRange(source.volume, 0.45f, 0.55f);
         play.Do("wait 1.5");
-        float full = source.volume;
-        Assert.InRange(full, 0.999f, 1.011f);
+        Assert.Equal(1f, source.volume);
         play.Do("wait 1");
-        Assert.Equal(full, source.volume);
+        Assert.Equal(1f, source.volume);
 
         Assert.Empty(source.oneShots);
         play.Do("rclick\nbutton MoveButton");

@@ -34,9 +34,6 @@ namespace UnityEngine
         /// <summary>The name of the loaded scene.</summary>
         public static string SceneName { get; private set; } = "";
 
-        /// <summary>Frames run since the start.</summary>
-        public static long FrameCount { get; private set; }
-
         /// <summary>Registers the builder that lays out a scene.</summary>
         public static void RegisterScene(string name, Action builder)
         {
@@ -77,12 +74,6 @@ namespace UnityEngine
                     SendMessage(component, "Awake");
                 }
             }
-        }
-
-        /// <summary>The scene that a script asked to load at the end of this frame, or null.</summary>
-        public static string PendingScene
-        {
-            get { return pendingScene; }
         }
 
         internal static void RequestScene(string name)
@@ -211,7 +202,6 @@ namespace UnityEngine
         /// <summary>Runs one frame: Starts, pointer messages, Update, LateUpdate, destroys, a scene load.</summary>
         public static void Step()
         {
-            FrameCount++;
             Time.deltaTime = FrameTime;
             Time.time += FrameTime;
             List<Component> live = SceneComponents().Where(c => !(c is Transform)).ToList();

@@ -21,9 +21,6 @@ namespace UnityEngine
         /// <summary>Sets a bool parameter.</summary>
         public void SetBool(string name, bool value) { parameters[name] = value; }
 
-        /// <summary>A bool parameter, false when unset.</summary>
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-
         /// <summary>Sets a trigger.</summary>
         public void SetTrigger(string name) { parameters[name] = true; }
     }
@@ -38,8 +35,14 @@ namespace UnityEngine
     /// <summary>Plays clips; nothing is heard.</summary>
     public class AudioSource : Behaviour
     {
-        /// <summary>Volume from 0 to 1.</summary>
-        public float volume = 1f;
+        float level = 1f;
+
+        /// <summary>Volume, kept within 0 and 1.</summary>
+        public float volume
+        {
+            get { return level; }
+            set { level = Mathf.Clamp(value, 0f, 1f); }
+        }
 
         /// <summary>The clips played with PlayOneShot, oldest first.</summary>
         public readonly List<AudioClip> oneShots = new List<AudioClip>();
