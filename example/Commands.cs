@@ -61,6 +61,9 @@ public class Commands
             case "rhold":
                 Press(1, (int)Math.Round(Number(words[1]) / Engine.FrameTime));
                 break;
+            case "drag":
+                Drag(Number(words[1]), Number(words[2]));
+                break;
             case "scroll":
                 Engine.Scroll(Number(words[1]));
                 Frame();
@@ -118,6 +121,20 @@ public class Commands
         Engine.PressButton(button);
         Frames(held);
         Engine.ReleaseButton(button);
+        Frame();
+    }
+
+    /// <summary>
+    /// Presses the right button where the pointer is, moves the pointer to x,z and holds the button
+    /// past 0.2 s, so the release is not a quick right-click, then releases it.
+    /// </summary>
+    void Drag(float x, float z)
+    {
+        Engine.PressButton(1);
+        Frame();
+        Engine.SetPointer(x, z);
+        Frames((int)Math.Round(0.3f / Engine.FrameTime));
+        Engine.ReleaseButton(1);
         Frame();
     }
 

@@ -6,7 +6,7 @@ using static Studio;
 /// <summary>Jobs 17, 18 and 20 played on the Photostudio scene.</summary>
 public class ViewJobTests
 {
-    /// <summary>Job 17: the wheel zooms within its limits on every camera; space brings the camera over the unit.</summary>
+    /// <summary>Job 17: the wheel zooms within its limits on every camera; space brings the camera over the unit; a right-drag pans it.</summary>
     [Fact]
     public void WheelZoomsAndSpaceCentresCamera()
     {
@@ -32,6 +32,10 @@ public class ViewJobTests
         play.Do("wait 3");
         Assert.True(main.transform.position == over);
         Assert.True(Vector3.Distance(moving, over) < Vector3.Distance(new Vector3(-25, 30, 30), over));
+
+        // A right-drag one unit east moves the camera one unit west, once, while the button is held.
+        play.Do("hover 3 3\ndrag 4 3");
+        Assert.True(main.transform.position == over - new Vector3(1, 0, 0));
     }
 
     /// <summary>Job 18: the music fades in from 0 to 1; a context-menu click plays clip 6.</summary>

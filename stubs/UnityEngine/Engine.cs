@@ -547,7 +547,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A camera looking straight down: screen x,y are world x,z.</summary>
+    /// <summary>A camera looking straight down: for picking, screen x,y are world x,z.</summary>
     public class Camera : Behaviour
     {
         /// <summary>Half the height of the view.</summary>
@@ -575,10 +575,13 @@ namespace UnityEngine
             return new Ray(new Vector3(position.x, 1000f, position.y), Vector3.down);
         }
 
-        /// <summary>The point on the ground plane under the screen point.</summary>
+        /// <summary>
+        /// The camera's position plus the pointer's (x, 0, y), so the world point under a screen
+        /// point moves with the camera, as in the engine's orthographic view.
+        /// </summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return new Vector3(position.x, 0f, position.y);
+            return transform.position + new Vector3(position.x, 0f, position.y);
         }
     }
 }
