@@ -138,9 +138,14 @@ public class Commands
         Frame();
     }
 
-    /// <summary>Clicks an active, interactable button by its object's name, as a player would.</summary>
+    /// <summary>
+    /// Clicks an active, interactable button by its object's name, as a player would: the pointer
+    /// first leaves the board for the button, one frame before the click.
+    /// </summary>
     void ClickButton(string name)
     {
+        Engine.SetPointer(-100, -100);
+        Frame();
         foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
         {
             if (button.name == name)

@@ -66,15 +66,15 @@ public class MoveableRock : InteractionObject
     {
         if (field.battleField.currentState == BattleField.TurnState.StartInteraction)
         {
-            if (field.fieldState == BattleField.GridState.Moveable)
+            if (field.fieldState == BattleField.GridState.Moveable && rollingPath.Count > 0)
             {
                 // The state changes before rolling, so later clicks are not read as a new push,
                 // and the pusher's moves are used up.
                 field.battleField.currentState = BattleField.TurnState.Interacting;
                 field.battleField.ResetFieldState(field.battleField.grids);
                 field.battleField.activeUnit.movesLeft = 0f;
-                // Rolls along the path PredictRolling built on hover; with no prior hover, the
-                // path is empty.
+                // Rolls along the path PredictRolling built on hover; a rock with no predicted
+                // path is not pushed.
                 StartRollingStone(StoneRollFinished);
             }
         }

@@ -113,6 +113,19 @@ public class RuleTests
         Assert.Equal(5f, far.objectUI.predictedHp.value);
     }
 
+    /// <summary>A push toward a unit right in front, at the rock's height, is not taken: nothing rolls, the turn stays.</summary>
+    [Fact]
+    public void BlockedPushLeavesRockAndTurn()
+    {
+        Play play = new Play("Photostudio");
+        Unit("Yvain").SetField(Play.Tile(1, 5));
+        play.Do("click 3 5\nwait 1\nbutton InteractButton\nhover 2 5\nclick 2 5\nwait 2");
+        Assert.Same(Play.Tile(2, 5), Play.Get<MoveableRock>("Rock").position);
+        Assert.Equal(new[] { 20, 15, 12, 12 }, Play.Field.characters.Select(c => c.currentHp));
+        Assert.Equal(BattleField.TurnState.StartInteraction, Play.Field.currentState);
+        Assert.Equal("Lionel", Active());
+    }
+
     /// <summary>Pushes the rock from x, z and lists the tiles its predicted path marks, in board order.</summary>
     static string Rolls(MoveableRock rock, BattleCharacter pusher, int x, int z)
     {
