@@ -285,6 +285,7 @@ public class TutorialLevelScript : LevelScript
                     if(!finishedGrassRound1){
                         contextMenu.End.interactable = true;
                         contextMenu.Attack.interactable = true;
+                        battleField.attackForbidden = false;
                         foreach(GridField g in blockedGridsForPlayer3){
                             g.gridObject = null;
                         }

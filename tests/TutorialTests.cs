@@ -24,7 +24,14 @@ public class TutorialTests
     [Fact]
     public void PlaysFromTheOpeningUntilForestLevelIsLoaded()
     {
-        new Play("TutorialLevel").Do(string.Join("\n", Session()));
+        string[] session = Session();
+        // Up to Lionel's walk into the grass, where the grass phase offers Attack again.
+        int grass = Array.IndexOf(session, "# Lionel walks into the grass.") + 3;
+        Play play = new Play("TutorialLevel").Do(string.Join("\n", session, 0, grass));
+        Assert.Equal("Lionel", Play.Field.activeUnit.name);
+        Assert.True(Play.Field.ui.gameObject.activeInHierarchy);
+        Assert.True(Play.Field.ui.GetComponent<ContextMenu>().Attack.interactable);
+        play.Do(string.Join("\n", session, grass, session.Length - grass));
         Assert.Equal("ForestLevel", Engine.SceneName);
     }
 
