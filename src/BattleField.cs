@@ -373,6 +373,7 @@ public class BattleField : MonoBehaviour
     public void StartClimbing()
     {
         HideUI();
+        oldState = currentState;
         currentState = TurnState.StartClimbing;
         ResetFieldState(grids);
         foreach (GridField field in activeUnit.position.ClimbingTarget)
@@ -404,6 +405,7 @@ public class BattleField : MonoBehaviour
     public void StartInteraction()
     {
         HideUI();
+        oldState = currentState;
         currentState = TurnState.StartInteraction;
         ResetFieldState(grids);
         foreach (GridField field in activeUnit.position.GetAttackRange(BattleCharacter.Weapon.Sword))

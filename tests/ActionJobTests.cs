@@ -29,11 +29,14 @@ public class ActionJobTests
         Assert.Equal(new[] { "Yvain", "Guard", "Lionel" }, Row());
     }
 
-    /// <summary>Job 7: a climber at the foot of the cliff climbs to a picked target and has no moves left.</summary>
+    /// <summary>Job 7: a quick right-click leaves Climb for the menu; a climber at the foot of the cliff climbs to a picked target and has no moves left.</summary>
     [Fact]
     public void ClimberClimbsToPickedTarget()
     {
-        Play play = new Play("Photostudio").Do("rclick\nbutton EndButton\nrclick\nbutton ClimbButton");
+        Play play = new Play("Photostudio").Do("rclick\nbutton EndButton\nrclick\nbutton ClimbButton\nrclick");
+        Assert.Equal(BattleField.TurnState.Process, Play.Field.currentState);
+        Assert.True(Play.Field.ui.gameObject.activeInHierarchy);
+        play.Do("button ClimbButton");
         Assert.True(Reach(0, 5));
         Assert.False(Reach(1, 5));
         play.Do("click 0 5");

@@ -113,7 +113,7 @@ public class RuleTests
         Assert.Equal(5f, far.objectUI.predictedHp.value);
     }
 
-    /// <summary>A push toward a unit right in front, at the rock's height, is not taken: nothing rolls, the turn stays.</summary>
+    /// <summary>A push toward a unit right in front, at the rock's height, is not taken: nothing rolls, the turn stays; a quick right-click goes back to the menu.</summary>
     [Fact]
     public void BlockedPushLeavesRockAndTurn()
     {
@@ -124,6 +124,9 @@ public class RuleTests
         Assert.Equal(new[] { 20, 15, 12, 12 }, Play.Field.characters.Select(c => c.currentHp));
         Assert.Equal(BattleField.TurnState.StartInteraction, Play.Field.currentState);
         Assert.Equal("Lionel", Active());
+        play.Do("rclick");
+        Assert.Equal(BattleField.TurnState.Process, Play.Field.currentState);
+        Assert.True(Play.Field.ui.gameObject.activeInHierarchy);
     }
 
     /// <summary>Pushes the rock from x, z and lists the tiles its predicted path marks, in board order.</summary>
