@@ -116,7 +116,7 @@ public class BattleCharacter : GridObject
             animator.SetInteger("facingDirection", (int)facingDirection);
 
             SetField(targetField);
-            gameObject.transform.position = targetField.transform.position;
+            gameObject.transform.position = targetField.transform.position + new Vector3(offsetX, offsetY, offsetZ);
 
             movesLeft = 0f;
             battleField.ProcessTurn();
