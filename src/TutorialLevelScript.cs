@@ -763,9 +763,9 @@ public class TutorialLevelScript : LevelScript
 
     private void HideInGrass(){
         battleField.ScanBattlefield(mainCharacter);
-        // If the main character's field is taken, it uses the archer's field instead. HideInGrass2
-        // checks the same way for the archer, so the two never aim at the same free field.
-        if(mcCheckpoint4.gridObject == null){
+        // If the main character's field is taken by another, it uses the archer's field instead.
+        // HideInGrass2 checks the same way for the archer, so the two never aim at the same field.
+        if(mcCheckpoint4.gridObject == null || mcCheckpoint4.gridObject == mainCharacter){
             print("MC: Feld ist frei!");
             battleField.movingSystem.Move(mainCharacter, mcCheckpoint4.node, HideInGrass2);
         }else{
@@ -778,7 +778,7 @@ public class TutorialLevelScript : LevelScript
         mainCharacter.FaceDirection(BattleCharacter.Direction.Front);
     
         battleField.ScanBattlefield(archer);
-        if(archerCheckpoint4.gridObject == null){
+        if(archerCheckpoint4.gridObject == null || archerCheckpoint4.gridObject == archer){
             print("Archer: Feld ist frei!");
             battleField.movingSystem.Move(archer, archerCheckpoint4.node, EnemiesStartWalk);
         }else{
