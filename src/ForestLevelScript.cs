@@ -133,9 +133,8 @@ public class ForestLevelScript : LevelScript
                     dialogueManager.TriggerDialogue(messages3, battleField.GameOver);
                     break;
             }                  
+            return;
         }
-        // This still runs after a death dialogue starts, so the turn goes on being processed
-        // alongside game over.
         switch (currentState)
         {
             case LevelState.Standard:
