@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -37,28 +38,28 @@ public class BattleField : MonoBehaviour
     public TurnOrderUI turnOrderUI;
     public CanvasGroup ui;
 
-    [HideInInspector] public System.Collections.Generic.List<GridField> grids;
-    [HideInInspector] public System.Collections.Generic.List<BattleCharacter> characters;
+    [HideInInspector] public List<GridField> grids;
+    [HideInInspector] public List<BattleCharacter> characters;
     [HideInInspector] public BattleCharacter activeUnit;
     /// <summary>
     /// Undo stacks, newest entry at index 0; MoveTo pushes onto oldPositions, oldDirections and
     /// previousMovesLeft together and CancelMovement pops all three, so their order must stay
     /// matched.
     /// </summary>
-    [HideInInspector] public System.Collections.Generic.List<GridField> oldPositions;
+    [HideInInspector] public List<GridField> oldPositions;
     /// <summary>
     /// Starts each turn holding the unit's current facing, so it has one entry more than
     /// oldPositions.
     /// </summary>
-    [HideInInspector] public System.Collections.Generic.List<BattleCharacter.Direction> oldDirections;
+    [HideInInspector] public List<BattleCharacter.Direction> oldDirections;
     [HideInInspector] public BattleCharacter.Weapon playerDeath = BattleCharacter.Weapon.Claw;
-    [HideInInspector] public System.Collections.Generic.List<Node> allNodes;
-    [HideInInspector] public System.Collections.Generic.List<Node> accessibleNodes;
-    [HideInInspector] public System.Collections.Generic.List<GridField> targetableFields;
+    [HideInInspector] public List<Node> allNodes;
+    [HideInInspector] public List<Node> accessibleNodes;
+    [HideInInspector] public List<GridField> targetableFields;
     double mouseDownTime = 0;
     [HideInInspector] public TurnState currentState;
     TurnState oldState;
-    [HideInInspector] public System.Collections.Generic.List<float> previousMovesLeft;
+    [HideInInspector] public List<float> previousMovesLeft;
 
     private Button moveButton;
     private Button attackButton;
@@ -97,7 +98,7 @@ public class BattleField : MonoBehaviour
     /// Never assigned here, so it must be created by serialization before Start adds to it, or
     /// Start throws.
     /// </summary>
-    [HideInInspector] public System.Collections.Generic.List<UIClimbArrow> climbArrows;
+    [HideInInspector] public List<UIClimbArrow> climbArrows;
 
     void Start()
     {
@@ -107,7 +108,7 @@ public class BattleField : MonoBehaviour
 
         HideUI();
         GridField[] gridFields = FindObjectsOfType<GridField>();
-        grids = new System.Collections.Generic.List<GridField>();
+        grids = new List<GridField>();
         foreach (GridField field in gridFields)
         {
             grids.Add(field);
@@ -117,7 +118,7 @@ public class BattleField : MonoBehaviour
             climbArrows.Add(arrow);
         }
         BattleCharacter[] battleCharacters = FindObjectsOfType<BattleCharacter>();
-        characters = new System.Collections.Generic.List<BattleCharacter>();
+        characters = new List<BattleCharacter>();
         foreach (BattleCharacter character in battleCharacters)
         {
             characters.Add(character);
@@ -270,9 +271,9 @@ public class BattleField : MonoBehaviour
         print("StartTurn()");
         activeUnit = characters[0];
         turnOrderUI.UpdateTurnOrder(characters);
-        oldPositions = new System.Collections.Generic.List<GridField>();
-        oldDirections = new System.Collections.Generic.List<BattleCharacter.Direction>() { activeUnit.facingDirection };
-        previousMovesLeft = new System.Collections.Generic.List<float>();
+        oldPositions = new List<GridField>();
+        oldDirections = new List<BattleCharacter.Direction>() { activeUnit.facingDirection };
+        previousMovesLeft = new List<float>();
         activeUnit.movesLeft = activeUnit.mov;
         currentState = TurnState.Scripted;
         levelScript.DoScriptedStuff();
@@ -492,14 +493,14 @@ public class BattleField : MonoBehaviour
             node.GetField().SetHover(true);
         }
     }
-    public void ShowMoveable(System.Collections.Generic.List<Node> moveableNodes)
+    public void ShowMoveable(List<Node> moveableNodes)
     {
         foreach (Node node in moveableNodes)
         {
             node.GetField().SetState(GridState.Moveable);
         }
     }
-    public void ResetFieldState(System.Collections.Generic.List<GridField> fields)
+    public void ResetFieldState(List<GridField> fields)
     {
         foreach (GridField field in fields)
         {
@@ -628,7 +629,7 @@ public class BattleField : MonoBehaviour
         TotalAttackRange(GetGridFields(accessibleNodes), unit);
 
     }
-    void TotalAttackRange(System.Collections.Generic.List<GridField> reachableFields, BattleCharacter unit)
+    void TotalAttackRange(List<GridField> reachableFields, BattleCharacter unit)
     {
         foreach (GridField field in reachableFields)
         {
@@ -658,10 +659,10 @@ public class BattleField : MonoBehaviour
     /// Every field starts at infinite distance except the start at 0; the queue is sorted by
     /// distance after each visit, so the nearest unvisited node is always taken next.
     /// </summary>
-    System.Collections.Generic.List<Node> Dijkstra(GridField start)
+    List<Node> Dijkstra(GridField start)
     {
-        System.Collections.Generic.List<Node> queue = new System.Collections.Generic.List<Node>();
-        allNodes = new System.Collections.Generic.List<Node>();
+        List<Node> queue = new List<Node>();
+        allNodes = new List<Node>();
         Node startNode = new Node(start, 0);
         for (int i = 0; i < grids.Count; i++)
         {
@@ -687,9 +688,9 @@ public class BattleField : MonoBehaviour
         }
         return allNodes;
     }
-    System.Collections.Generic.List<Node> GetShortestPath(System.Collections.Generic.List<Node> accessible_nodes, GridField target)
+    List<Node> GetShortestPath(List<Node> accessible_nodes, GridField target)
     {
-        System.Collections.Generic.List<Node> path = new System.Collections.Generic.List<Node>();
+        List<Node> path = new List<Node>();
         Node current = accessible_nodes.Find(delegate (Node node)
         {
             return (node.GetField() == target);
@@ -709,9 +710,9 @@ public class BattleField : MonoBehaviour
 
         return path;
     }
-    System.Collections.Generic.List<Node> GetAccessibleNodes(System.Collections.Generic.List<Node> all_nodes, float max_distance)
+    List<Node> GetAccessibleNodes(List<Node> all_nodes, float max_distance)
     {
-        System.Collections.Generic.List<Node> nodes = new System.Collections.Generic.List<Node>();
+        List<Node> nodes = new List<Node>();
         foreach (Node node in all_nodes)
         {
             if (node.GetDistance() <= max_distance)
@@ -722,9 +723,9 @@ public class BattleField : MonoBehaviour
 
         return nodes;
     }
-    System.Collections.Generic.List<GridField> GetGridFields(System.Collections.Generic.List<Node> nodes)
+    List<GridField> GetGridFields(List<Node> nodes)
     {
-        System.Collections.Generic.List<GridField> gridFields = new System.Collections.Generic.List<GridField>();
+        List<GridField> gridFields = new List<GridField>();
         foreach (Node node in nodes)
         {
             gridFields.Add(node.GetField());
@@ -749,7 +750,7 @@ public class BattleField : MonoBehaviour
     /// </summary>
     public Node AIGetNearestReachableNode(GridField DestinationField)
     {
-        System.Collections.Generic.List<Node> path = GetShortestPath(allNodes, DestinationField);
+        List<Node> path = GetShortestPath(allNodes, DestinationField);
         Node nextMove = null;
 
         foreach (Node node in path)
@@ -766,7 +767,7 @@ public class BattleField : MonoBehaviour
         }
         accessibleNodes = GetAccessibleNodes(allNodes, activeUnit.movesLeft);
 
-        System.Collections.Generic.List<Node> connectedNodes = GetShortestPath(accessibleNodes, nextMove.GetField());
+        List<Node> connectedNodes = GetShortestPath(accessibleNodes, nextMove.GetField());
 
         return nextMove;
     }

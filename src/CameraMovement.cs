@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class CameraMovement : MonoBehaviour
@@ -6,7 +7,7 @@ public class CameraMovement : MonoBehaviour
     public float minimumZoomOut = 1f;
     public float maximumZoomOut = 10f;
     private float size;
-    public System.Collections.Generic.List<Camera> synchronizedCameras;
+    public List<Camera> synchronizedCameras;
     private Vector3 ResetCamera;
     private Vector3 Origin;
     private Vector3 Diference;
