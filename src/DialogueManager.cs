@@ -262,7 +262,7 @@ public class DialogueManager : MonoBehaviour
     {
         for (int num = 0; num < options.Length; num++)
         {
-            GameObject choice = (GameObject)Instantiate(choiceBox);
+            GameObject choice = Instantiate(choiceBox);
             Button button = choice.GetComponent<Button>();
             ChoiceButton choiceBtn = choice.GetComponent<ChoiceButton>();
 

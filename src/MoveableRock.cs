@@ -382,7 +382,7 @@ public class MoveableRock : InteractionObject
         int damage = (int)(atk + 4f * range);
         if (enemy is BattleCharacter)
         {
-            return (int)Mathf.Max(atk - ((BattleCharacter)enemy).def, 1);
+            return Mathf.Max(atk - ((BattleCharacter)enemy).def, 1);
         }
 
         return damage;

@@ -48,8 +48,8 @@ public class UICharacter : MonoBehaviour
         if (character != null)
         {
             character.characterUI = this;
-            currentHp.maxValue = (float)character.maxHp;
-            predictedHp.maxValue = (float)character.maxHp;
+            currentHp.maxValue = character.maxHp;
+            predictedHp.maxValue = character.maxHp;
             UpdateHealth();
             // Enemies are red, demons dark red and everything else blue. The current bar is
             // translucent (alpha 77), and the predicted bar is opaque.
