@@ -767,8 +767,6 @@ public class BattleField : MonoBehaviour
         }
         accessibleNodes = GetAccessibleNodes(allNodes, activeUnit.movesLeft);
 
-        List<Node> connectedNodes = GetShortestPath(accessibleNodes, nextMove.GetField());
-
         return nextMove;
     }
     public void PlaySound(int index)

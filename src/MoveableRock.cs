@@ -44,13 +44,12 @@ public class MoveableRock : InteractionObject
         if (isRolling)
         {
             GetComponent<Animator>().speed = animationSpeed;
-            Vector3 position = transform.position;
-            Vector3 destiny = newPosition;
+            Vector3 previousPosition = transform.position;
 
             // Moves 2 units per second. Arrival is checked against the position from before this
             // frame's move, so the next step starts one frame after the rock reaches the tile.
-            transform.position = Vector3.MoveTowards(position, destiny, Time.deltaTime * 2f);
-            if (position == destiny)
+            transform.position = Vector3.MoveTowards(previousPosition, newPosition, Time.deltaTime * 2f);
+            if (previousPosition == newPosition)
             {
                 CallBackFunction?.Invoke(RecursiveRolling);
             }

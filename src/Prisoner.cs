@@ -64,7 +64,6 @@ public class Prisoner : DestructableObject
         position.gridObject = newChar; 
         
         
-        SpriteRenderer spriteRenderer = newChar.GetComponent<SpriteRenderer>();
         newChar.maxHp = maxHp;
         newChar.currentHp = currentHp;
         newChar.atk = atk;

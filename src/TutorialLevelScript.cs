@@ -721,9 +721,8 @@ public class TutorialLevelScript : LevelScript
     }
 
     private void HurryUpDialog(){
-        string text = "Yvain;Let's quickly push down this boulder before they catch up with us.;0;R";
         List<string> dialog = new List<string>();
-        dialog.Add(text);
+        dialog.Add("Yvain;Let's quickly push down this boulder before they catch up with us.;0;R");
         dialogManager.TriggerDialogue(dialog, HurryUpDialogFinished);
     }
 
@@ -816,12 +815,9 @@ public class TutorialLevelScript : LevelScript
         reinforcement3.FaceDirection(BattleCharacter.Direction.Left);
         battleField.moveCameraToUnit(mainCharacter);
         List<string> dialog = new List<string>();
-        string text1 = "Enemy; Damn, we've already lost sight of them! Hurry up!;0;R";
-        string text2 = "Enemy; If we hand over three of those treacherous knights in a single day, we're sure to be rewarded generously.;0;R";
-        string text3 = "Enemy; Don't let them escape!;0;R";
-        dialog.Add(text1);
-        dialog.Add(text2);
-        dialog.Add(text3);
+        dialog.Add("Enemy; Damn, we've already lost sight of them! Hurry up!;0;R");
+        dialog.Add("Enemy; If we hand over three of those treacherous knights in a single day, we're sure to be rewarded generously.;0;R");
+        dialog.Add("Enemy; Don't let them escape!;0;R");
         dialogManager.TriggerDialogue(dialog, EnemyDialogFinished);
     }
 

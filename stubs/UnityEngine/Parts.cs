@@ -75,11 +75,6 @@ namespace UnityEngine
         public Material material;
     }
 
-    /// <summary>Draws a sprite; nothing is drawn.</summary>
-    public class SpriteRenderer : Behaviour
-    {
-    }
-
     /// <summary>Fades a group of UI parts.</summary>
     public class CanvasGroup : Behaviour
     {
