@@ -96,7 +96,7 @@ public class BattleCharacter : GridObject
         {
             // Index 0 (Moving) is never counted down here. Only the Attacking and OnHit timers
             // run.
-            if (animationState[i] > 0 && i != 0)
+            if (animationState[i] > 0 && i != (int)Animation.Moving)
             {
                 DoAnimation(i);
             }
@@ -139,7 +139,7 @@ public class BattleCharacter : GridObject
     {
         FaceDirection(CheckDirection(enemy.transform.position));
         animator.SetTrigger("isAttacking");
-        animationState[1] = animationDuration[1];
+        animationState[(int)Animation.Attacking] = animationDuration[(int)Animation.Attacking];
 
         // The damage is stored on the target now and delivered in DoAnimation when the attack
         // timer ends.
@@ -185,7 +185,7 @@ public class BattleCharacter : GridObject
 
         enemyAttacker = attacker;
         animator.SetTrigger("isHit");
-        animationState[2] = animationDuration[2];
+        animationState[(int)Animation.OnHit] = animationDuration[(int)Animation.OnHit];
 
         // Damage is truncated toward zero and HP never drops below 0. Death waits for TakeDamage.
         currentHp = Mathf.Max(currentHp - (int)damage, 0);
