@@ -119,17 +119,17 @@ public class FieldBuilderScript : MonoBehaviour
         // Calculate slopes;
         foreach (GridField field in gameGrid)
         {
-            FieldBuilderScript gridField = field.GetComponent<FieldBuilderScript>();
+            FieldBuilderScript fieldBuilder = field.GetComponent<FieldBuilderScript>();
             field.name = "Field" + field.transform.position;
             field.FieldUp = null;
             field.FieldDown = null;
             field.FieldLeft = null;
             field.FieldRight = null;
             // A flat tile has all four edges at its centre height.
-            gridField.topHeight = field.transform.position.y;
-            gridField.downHeight = field.transform.position.y;
-            gridField.leftHeight = field.transform.position.y;
-            gridField.rightHeight = field.transform.position.y;
+            fieldBuilder.topHeight = field.transform.position.y;
+            fieldBuilder.downHeight = field.transform.position.y;
+            fieldBuilder.leftHeight = field.transform.position.y;
+            fieldBuilder.rightHeight = field.transform.position.y;
             if (field.transform.rotation.x != 0)
             {
                 print(field.transform.localScale.z);
@@ -141,13 +141,13 @@ public class FieldBuilderScript : MonoBehaviour
                 // is higher, as in calculateSlope.
                 if (field.transform.rotation.x > 0)
                 {
-                    gridField.topHeight = field.transform.position.y - slope / 2;
-                    gridField.downHeight = field.transform.position.y + slope / 2;
+                    fieldBuilder.topHeight = field.transform.position.y - slope / 2;
+                    fieldBuilder.downHeight = field.transform.position.y + slope / 2;
                 }
                 else if (field.transform.rotation.x < 0)
                 {
-                    gridField.topHeight = field.transform.position.y + slope / 2;
-                    gridField.downHeight = field.transform.position.y - slope / 2;
+                    fieldBuilder.topHeight = field.transform.position.y + slope / 2;
+                    fieldBuilder.downHeight = field.transform.position.y - slope / 2;
                 }
             }
             else if (field.transform.rotation.z != 0)
@@ -156,13 +156,13 @@ public class FieldBuilderScript : MonoBehaviour
                 float slope = (Mathf.Round(((float)Math.Sqrt(Math.Pow(field.transform.localScale.x * 10, 2) - Math.Pow(1, 2))) * 1000) / 1000);
                 if (field.transform.rotation.z > 0)
                 {
-                    gridField.leftHeight = field.transform.position.y - slope / 2;
-                    gridField.rightHeight = field.transform.position.y + slope / 2;
+                    fieldBuilder.leftHeight = field.transform.position.y - slope / 2;
+                    fieldBuilder.rightHeight = field.transform.position.y + slope / 2;
                 }
                 else if (field.transform.rotation.z < 0)
                 {
-                    gridField.leftHeight = field.transform.position.y + slope / 2;
-                    gridField.rightHeight = field.transform.position.y - slope / 2;
+                    fieldBuilder.leftHeight = field.transform.position.y + slope / 2;
+                    fieldBuilder.rightHeight = field.transform.position.y - slope / 2;
                 }
             }
         }
@@ -171,7 +171,7 @@ public class FieldBuilderScript : MonoBehaviour
         // depend on the order of the tiles.
         foreach (GridField field in gameGrid)
         {
-            FieldBuilderScript gridField = field.GetComponent<FieldBuilderScript>();
+            FieldBuilderScript fieldBuilder = field.GetComponent<FieldBuilderScript>();
             foreach (GridField field2 in gameGrid)
             {
                 if (field != field2)
@@ -182,8 +182,8 @@ public class FieldBuilderScript : MonoBehaviour
                     if (field.gameObject.transform.position.z + 1 == field2.gameObject.transform.position.z &&
                         field.gameObject.transform.position.x == field2.gameObject.transform.position.x)
                     {
-                        FieldBuilderScript gridField2 = field2.GetComponent<FieldBuilderScript>();
-                        if (gridField.topHeight == gridField2.downHeight)
+                        FieldBuilderScript fieldBuilder2 = field2.GetComponent<FieldBuilderScript>();
+                        if (fieldBuilder.topHeight == fieldBuilder2.downHeight)
                         {
                             field.FieldUp = field2; field2.FieldDown = field;
                         }
@@ -191,8 +191,8 @@ public class FieldBuilderScript : MonoBehaviour
                     if (field.gameObject.transform.position.x - 1 == field2.gameObject.transform.position.x &&
                         field.gameObject.transform.position.z == field2.gameObject.transform.position.z)
                     {
-                        FieldBuilderScript gridField2 = field2.GetComponent<FieldBuilderScript>();
-                        if (gridField.leftHeight == gridField2.rightHeight)
+                        FieldBuilderScript fieldBuilder2 = field2.GetComponent<FieldBuilderScript>();
+                        if (fieldBuilder.leftHeight == fieldBuilder2.rightHeight)
                         {
                             field.FieldLeft = field2; field2.FieldRight = field;
                         }
@@ -200,8 +200,8 @@ public class FieldBuilderScript : MonoBehaviour
                     if (field.gameObject.transform.position.z - 1 == field2.gameObject.transform.position.z &&
                         field.gameObject.transform.position.x == field2.gameObject.transform.position.x)
                     {
-                        FieldBuilderScript gridField2 = field2.GetComponent<FieldBuilderScript>();
-                        if (gridField.downHeight == gridField2.topHeight)
+                        FieldBuilderScript fieldBuilder2 = field2.GetComponent<FieldBuilderScript>();
+                        if (fieldBuilder.downHeight == fieldBuilder2.topHeight)
                         {
                             field.FieldDown = field2; field2.FieldUp = field;
                         }
@@ -209,8 +209,8 @@ public class FieldBuilderScript : MonoBehaviour
                     if (field.gameObject.transform.position.x + 1 == field2.gameObject.transform.position.x &&
                         field.gameObject.transform.position.z == field2.gameObject.transform.position.z)
                     {
-                        FieldBuilderScript gridField2 = field2.GetComponent<FieldBuilderScript>();
-                        if (gridField.rightHeight == gridField2.leftHeight)
+                        FieldBuilderScript fieldBuilder2 = field2.GetComponent<FieldBuilderScript>();
+                        if (fieldBuilder.rightHeight == fieldBuilder2.leftHeight)
                         {
                             field.FieldRight = field2; field2.FieldLeft = field;
                         }

@@ -63,7 +63,7 @@ public class IndividualAI : MonoBehaviour
     void LookAround()
     {
         spottedEnemies.Clear();
-        List<System.Tuple<BattleCharacter,GridField>> newNewSpottedEnemies = new List<System.Tuple<BattleCharacter, GridField>>();
+        List<System.Tuple<BattleCharacter,GridField>> keptSpottedEnemies = new List<System.Tuple<BattleCharacter, GridField>>();
         foreach(System.Tuple<BattleCharacter,GridField> tuple in newSpottedEnemies)
         {
             spottedEnemies.Add(tuple.Item1);
@@ -72,7 +72,7 @@ public class IndividualAI : MonoBehaviour
             if (tuple.Item1.position == tuple.Item2)
             {
                 print("same position");
-                newNewSpottedEnemies.Add(tuple);
+                keptSpottedEnemies.Add(tuple);
             }
             else
             {
@@ -82,14 +82,14 @@ public class IndividualAI : MonoBehaviour
                     print("near position");
                     if (f.gridObject == tuple.Item1)
                     {                      
-                        newNewSpottedEnemies.Add(tuple);
+                        keptSpottedEnemies.Add(tuple);
                     }
                 }
             }
         }        
         
         newSpottedEnemies.Clear();
-        foreach(System.Tuple<BattleCharacter, GridField> tuple in newNewSpottedEnemies)
+        foreach(System.Tuple<BattleCharacter, GridField> tuple in keptSpottedEnemies)
         {
             // Tuple equality compares the pair of items, so the same enemy seen on the same field
             // is kept once.
@@ -116,15 +116,15 @@ public class IndividualAI : MonoBehaviour
                     IndividualAI ai = character.GetComponent<IndividualAI>();
                     if (ai != null)
                     {
-                        foreach (BattleCharacter twoCharacter in battlefield.characters)
+                        foreach (BattleCharacter otherCharacter in battlefield.characters)
                         {
-                            if (twoCharacter != unit && twoCharacter.faction != unit.faction)
+                            if (otherCharacter != unit && otherCharacter.faction != unit.faction)
                             {
-                                if (ai.CanSee(twoCharacter.position))
+                                if (ai.CanSee(otherCharacter.position))
                                 {                                    
-                                    if (!spottedEnemies.Contains(twoCharacter))
+                                    if (!spottedEnemies.Contains(otherCharacter))
                                     {
-                                        spottedEnemies.Add(twoCharacter);
+                                        spottedEnemies.Add(otherCharacter);
                                     }
                                 }
                             }

@@ -16,23 +16,23 @@ public class Node
 		{
             // Only nodes still in the unvisited list get relaxed; neighbours that were already
             // settled are skipped.
-            Node north = unvisited.Find(node => node.GetField() == field.FieldUp);
-            if (north != null) north.VisitNeighbour(this, unvisited);
+            Node up = unvisited.Find(node => node.GetField() == field.FieldUp);
+            if (up != null) up.VisitNeighbour(this, unvisited);
 		}
         if(field.FieldDown)
         {
-            Node south = unvisited.Find(node => node.GetField() == field.FieldDown);
-            if (south != null) south.VisitNeighbour(this, unvisited);
+            Node down = unvisited.Find(node => node.GetField() == field.FieldDown);
+            if (down != null) down.VisitNeighbour(this, unvisited);
         }
         if(field.FieldRight)
         {
-            Node west = unvisited.Find(node => node.GetField() == field.FieldRight);
-            if (west != null) west.VisitNeighbour(this, unvisited);
+            Node right = unvisited.Find(node => node.GetField() == field.FieldRight);
+            if (right != null) right.VisitNeighbour(this, unvisited);
         }
         if(field.FieldLeft)
         {
-            Node east = unvisited.Find(node => node.GetField() == field.FieldLeft);
-            if (east != null) east.VisitNeighbour(this, unvisited);
+            Node left = unvisited.Find(node => node.GetField() == field.FieldLeft);
+            if (left != null) left.VisitNeighbour(this, unvisited);
         }
     }
 
