@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 19: FieldBuilderScript builds, shapes, connects and computes reach.</summary>
+/// <summary>FieldBuilderScript builds, shapes, connects and computes reach.</summary>
 public class BoardToolsTests
 {
     static FieldBuilderScript Tile(GameObject prefab, float x, float y, float z)

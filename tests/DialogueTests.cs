@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 12 and 13: dialogues, hints, objectives, choices and the dialogue script.</summary>
+/// <summary>Dialogues, hints, objectives, choices and the dialogue script.</summary>
 public class DialogueTests
 {
     static DialogueManager Manager

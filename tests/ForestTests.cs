@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 15: the forest level plays through to the main menu; a fallen Lionel ends the game.</summary>
+/// <summary>The forest level plays through to the main menu; a fallen Lionel ends the game.</summary>
 public class ForestTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Studio;
 
-/// <summary>The rules the jobs rest on: paths, damage, the boulder's roll and the enemies' sight and choice.</summary>
+/// <summary>The rules the game rests on: paths, damage, the boulder's roll and the enemies' sight and choice.</summary>
 public class RuleTests
 {
     /// <summary>Dijkstra goes around occupied and costly tiles; reach counts only whole moves.</summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 14: the tutorial level, played with the example's session file.</summary>
+/// <summary>The tutorial level, played with the example's session file.</summary>
 public class TutorialTests
 {
     /// <summary>The lines of example/tutorial.txt, found by walking up to the folder that holds example/.</summary>

@@ -3,10 +3,10 @@ using UnityEngine;
 using Xunit;
 using static Studio;
 
-/// <summary>Jobs 17, 18 and 20 played on the Photostudio scene.</summary>
-public class ViewJobTests
+/// <summary>The camera, the sound and the pause, played on the Photostudio scene.</summary>
+public class ViewTests
 {
-    /// <summary>Job 17: the wheel zooms within its limits on every camera; space brings the camera over the unit; a right-drag pans it.</summary>
+    /// <summary>The wheel zooms within its limits on every camera; space brings the camera over the unit; a right-drag pans it.</summary>
     [Fact]
     public void WheelZoomsAndSpaceCentresCamera()
     {
@@ -38,7 +38,7 @@ public class ViewJobTests
         Assert.True(main.transform.position == over - new Vector3(1, 0, 0));
     }
 
-    /// <summary>Job 18: the music fades in from 0 to 1; a context-menu click plays clip 6.</summary>
+    /// <summary>The music fades in from 0 to 1; a context-menu click plays clip 6.</summary>
     [Fact]
     public void MusicFadesInAndMenuClickSounds()
     {
@@ -58,7 +58,7 @@ public class ViewJobTests
         Assert.Same(Play.Field.audioController.audioClips[6], source.oneShots.Last());
     }
 
-    /// <summary>Job 20: while paused a tile click and a quick right-click change nothing; unpaused they work.</summary>
+    /// <summary>While paused a tile click and a quick right-click change nothing; unpaused they work.</summary>
     [Fact]
     public void PauseIgnoresBattleInput()
     {

@@ -2,10 +2,10 @@ using UnityEngine;
 using Xunit;
 using static Studio;
 
-/// <summary>Jobs 4, 7, 8, 9, 10 and 11 played on the Photostudio scene.</summary>
-public class ActionJobTests
+/// <summary>Attacks, climbing, rescue, the boulder, breakable objects and the enemies' turns, played on the Photostudio scene.</summary>
+public class ActionTests
 {
-    /// <summary>Job 4: predicted HP on hover, damage after the attack timer, a dead enemy leaves, the turn ends.</summary>
+    /// <summary>Predicted HP on hover, damage after the attack timer, a dead enemy leaves, the turn ends.</summary>
     [Fact]
     public void AttackKillsAfterTimerAndEndsTurn()
     {
@@ -29,7 +29,7 @@ public class ActionJobTests
         Assert.Equal(new[] { "Yvain", "Guard", "Lionel" }, Row());
     }
 
-    /// <summary>Job 7: a quick right-click leaves Climb for the menu; a climber at the foot of the cliff climbs to a picked target and has no moves left.</summary>
+    /// <summary>A quick right-click leaves Climb for the menu; a climber at the foot of the cliff climbs to a picked target and has no moves left.</summary>
     [Fact]
     public void ClimberClimbsToPickedTarget()
     {
@@ -48,7 +48,7 @@ public class ActionJobTests
         Assert.False(Play.Get<ContextMenu>("ContextMenu").Move.interactable);
     }
 
-    /// <summary>Job 8: the rescued prisoner becomes a unit in the turn order and the level script is told.</summary>
+    /// <summary>The rescued prisoner becomes a unit in the turn order and the level script is told.</summary>
     [Fact]
     public void RescueFreesPrisonerIntoTurnOrder()
     {
@@ -66,7 +66,7 @@ public class ActionJobTests
         Assert.Equal(new[] { "Yvain", "Brigand", "Guard", "Claudin", "Lionel" }, Row());
     }
 
-    /// <summary>Job 9: the pushed boulder's path and damage show on hover; it rolls off the cliff, hits, the turn ends.</summary>
+    /// <summary>The pushed boulder's path and damage show on hover; it rolls off the cliff, hits, the turn ends.</summary>
     [Fact]
     public void PushedBoulderRollsOffCliff()
     {
@@ -87,7 +87,7 @@ public class ActionJobTests
         Assert.Equal("Yvain", Active());
     }
 
-    /// <summary>Job 10: a crate loses HP and shows it on its bar; a broken cage frees its captive with its AI.</summary>
+    /// <summary>A crate loses HP and shows it on its bar; a broken cage frees its captive with its AI.</summary>
     [Fact]
     public void CrateTakesHitsAndBrokenCageFreesDemon()
     {
@@ -114,7 +114,7 @@ public class ActionJobTests
         Assert.Same(Play.Tile(6, 6), ai.homeField);
     }
 
-    /// <summary>Job 11: an enemy that sees a unit walks to it and attacks; one that sees nobody stays and ends its turn.</summary>
+    /// <summary>An enemy that sees a unit walks to it and attacks; one that sees nobody stays and ends its turn.</summary>
     [Fact]
     public void EnemiesWalkAndAttackOrStayHome()
     {

@@ -3,10 +3,10 @@ using UnityEngine.UI;
 using Xunit;
 using static Studio;
 
-/// <summary>Jobs 1, 2, 3, 5, 6 and 16 played on the Photostudio scene.</summary>
-public class TurnJobTests
+/// <summary>The turn loop, moving, undo, info views and unscripted turns, played on the Photostudio scene.</summary>
+public class TurnTests
 {
-    /// <summary>Job 1: the turn order by descending spd, in the list and the row; the first unit's reach.</summary>
+    /// <summary>The turn order by descending spd, in the list and the row; the first unit's reach.</summary>
     [Fact]
     public void StartOrdersTurnsBySpeedAndShowsFirstReach()
     {
@@ -27,7 +27,7 @@ public class TurnJobTests
         Assert.False(Reach(1, 3));
     }
 
-    /// <summary>Job 2: hover shows the path and the watching enemies; a click walks there over frames.</summary>
+    /// <summary>Hover shows the path and the watching enemies; a click walks there over frames.</summary>
     [Fact]
     public void MoveShowsPathAndWatchersThenWalks()
     {
@@ -60,7 +60,7 @@ public class TurnJobTests
         Assert.Same(Play.Tile(3, 3), Unit("Lionel").position);
     }
 
-    /// <summary>Job 3: a quick right-click after a move undoes it; a slow one does not.</summary>
+    /// <summary>A quick right-click after a move undoes it; a slow one does not.</summary>
     [Fact]
     public void QuickRightClickUndoesMove()
     {
@@ -75,7 +75,7 @@ public class TurnJobTests
         Assert.Equal(4f, lionel.movesLeft);
     }
 
-    /// <summary>Job 5: End hands the turn to the next unit and shows its reach.</summary>
+    /// <summary>End hands the turn to the next unit and shows its reach.</summary>
     [Fact]
     public void EndButtonHandsTurnOn()
     {
@@ -88,7 +88,7 @@ public class TurnJobTests
         Assert.False(Play.Field.ui.gameObject.activeInHierarchy);
     }
 
-    /// <summary>Job 6: clicking another unit shows its reach; a quick right-click returns.</summary>
+    /// <summary>Clicking another unit shows its reach; a quick right-click returns.</summary>
     [Fact]
     public void ClickOnOtherUnitShowsItsReach()
     {
@@ -103,7 +103,7 @@ public class TurnJobTests
         Assert.Equal("Lionel", Active());
     }
 
-    /// <summary>Job 16: with no script, End turns cycle through the units and back.</summary>
+    /// <summary>With no script, End turns cycle through the units and back.</summary>
     [Fact]
     public void TurnsCycleWithoutScript()
     {
